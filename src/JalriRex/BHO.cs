@@ -38,6 +38,21 @@ namespace JalriRex
 
         #region IObjectWithSite members
 
+        public void SetSite(object site)
+        {
+            if (site != null)
+            {
+                internetExplorer = (InternetExplorer)site;
+                LoadSiteList();
+                internetExplorer.DocumentComplete += OnDocumentComplete;
+            }
+            else
+            {
+                internetExplorer.DocumentComplete -= OnDocumentComplete;
+                internetExplorer = null;
+            }
+        }
+
         public void GetSite(ref Guid guid, out object ppvSite)
         {
             // Both IUnknown pointers taken here are released below once the interface has been
@@ -49,6 +64,7 @@ namespace JalriRex
             // released on that path.
             var hr = Marshal.QueryInterface(punk, ref guid, out intPtr);
             Marshal.ThrowExceptionForHR(hr);
+            ppvSite = Marshal.GetObjectForIUnknown(intPtr);
             Marshal.Release(punk);
             Marshal.Release(intPtr);
         }
@@ -91,6 +107,7 @@ namespace JalriRex
                 {
                     // FileMode.Create truncates the old cache before the download is parsed, so a
                     // failed parse leaves an empty file behind.
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
                     using (FileStream fs = new FileStream(path, FileMode.Create))
                     {
                         var list = (SiteList)serializer.ReadObject(responseStream);
