@@ -105,9 +105,9 @@ namespace JalriRex
             {
                 using (var responseStream = response.GetResponseStream())
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
                     // FileMode.Create truncates the old cache before the download is parsed, so a
                     // failed parse leaves an empty file behind.
-                    Directory.CreateDirectory(Path.GetDirectoryName(path));
                     using (FileStream fs = new FileStream(path, FileMode.Create))
                     {
                         var list = (SiteList)serializer.ReadObject(responseStream);

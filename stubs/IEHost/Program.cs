@@ -14,22 +14,23 @@ namespace IEHost
         public static void Main(string[] args)
         {
             var types = typeof(BHO).Assembly.GetTypes();
-            var urls = args.Skip(args.Length > 0 && args[0].EndsWith("register") ? 1 : 0).ToArray();
-            if (urls.Length < args.Length)
+            var command = args.FirstOrDefault();
+            if (command == "register" || command == "unregister")
             {
-                var function = args[0] == "register" ? typeof(ComRegisterFunctionAttribute) : typeof(ComUnregisterFunctionAttribute);
+                var function = command == "register" ? typeof(ComRegisterFunctionAttribute) : typeof(ComUnregisterFunctionAttribute);
                 foreach (var type in types)
                     foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(m => m.IsDefined(function)))
                         method.Invoke(null, new object[] { type });
+                args = args.Skip(1).ToArray();
             }
-            if (urls.Length == 0) return;
+            if (args.Length == 0) return;
 
             var window = new Window();
             var registered = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Browser Helper Objects")?.GetSubKeyNames() ?? new string[0];
             var addOns = types.Where(t => t.IsClass && registered.Contains(t.GUID.ToString("B"), StringComparer.OrdinalIgnoreCase))
                 .Select(t => (IObjectWithSite)Activator.CreateInstance(t)).ToList();
             addOns.ForEach(a => a.SetSite(window));
-            foreach (var url in urls)
+            foreach (var url in args)
             {
                 Console.WriteLine(url);
                 Console.WriteLine(window.Navigate(url));
