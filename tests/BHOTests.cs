@@ -61,7 +61,7 @@ namespace JalriRex.Tests
             var script = (Element)((Element)page.Html.Children[0]).Children.Single();
             Assert.Equal("script", script.Tag);
             Assert.Equal("text/javascript", script.type);
-            Assert.Contains("removeChild(iFrame)", script.text);
+            Assert.Contains("if (e.origin === 'https://addon.shopbonus.example' && iFrame) document.body.removeChild(iFrame)", script.text);
         }
 
         [Theory]

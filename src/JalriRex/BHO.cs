@@ -24,12 +24,12 @@ namespace JalriRex
         private const string Javascript = "text/javascript";
 
         /// <summary>
-        /// Any message posted to the window removes the iframe, whatever its origin or content.
+        /// A message from the overlay's origin removes the iframe, if it is still there.
         /// </summary>
         private const string MessageEventFunction =
             "window.addEventListener('message', function (e) {" +
             "var iFrame = document.getElementById('jalrirex_iframe');" +
-            "document.body.removeChild(iFrame);" +
+            "if (e.origin === 'https://addon.shopbonus.example' && iFrame) document.body.removeChild(iFrame);" +
             "});";
 
         private InternetExplorer internetExplorer;
@@ -55,17 +55,15 @@ namespace JalriRex
 
         public void GetSite(ref Guid guid, out object ppvSite)
         {
-            // Both IUnknown pointers taken here are released below once the interface has been
-            // queried.
+            // Each IUnknown pointer taken here is released once it is no longer needed.
             var punk = Marshal.GetIUnknownForObject(internetExplorer);
             ppvSite = new object();
             var intPtr = Marshal.GetIUnknownForObject(ppvSite);
-            // A failing HRESULT is thrown before the releases run, so those references are not
-            // released on that path.
+            Marshal.Release(intPtr);
             var hr = Marshal.QueryInterface(punk, ref guid, out intPtr);
+            Marshal.Release(punk);
             Marshal.ThrowExceptionForHR(hr);
             ppvSite = Marshal.GetObjectForIUnknown(intPtr);
-            Marshal.Release(punk);
             Marshal.Release(intPtr);
         }
 
@@ -140,7 +138,7 @@ namespace JalriRex
             // empty string.
             if (String.IsNullOrWhiteSpace(url) || url == "about:blank" || url == "about:Tabs") return;
             var urlobj = new Uri(url);
-            if (!siteList.Sites.Any(u => urlobj.Host.EndsWith(u))) return;
+            if (!siteList.Sites.Any(u => urlobj.Host == u || urlobj.Host.EndsWith("." + u))) return;
 
             // insert the iframe
             var document = (HTMLDocument)(internetExplorer.Document);
