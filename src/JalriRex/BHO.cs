@@ -141,7 +141,7 @@ namespace JalriRex
             if (!siteList.Sites.Any(u => urlobj.Host == u || urlobj.Host.EndsWith("." + u))) return;
 
             // insert the iframe
-            var document = (HTMLDocument)(internetExplorer.Document);
+            var document = (HTMLDocument)internetExplorer.Document;
             // The host is spliced into the iframe query string, so the overlay page knows which
             // shop it is on.
             var iframe = IFrameTemplate.Replace("DOMAIN", urlobj.Host);
@@ -150,11 +150,11 @@ namespace JalriRex
             document.body.insertAdjacentHTML("afterBegin", iframe);
 
             // Add a message listener that removes the iframe again
-            var head = ((IHTMLElement)((IHTMLElementCollection)document.all.tags("head")).item(null, 0));
-            var script = ((IHTMLScriptElement)document.createElement("script"));
+            var head = (HTMLHeadElement)((IHTMLElementCollection)document.all.tags("head")).item(null, 0);
+            var script = (IHTMLScriptElement)document.createElement("script");
             script.type = Javascript;
             script.text = MessageEventFunction;
-            ((HTMLHeadElement)head).appendChild(((IHTMLDOMNode)(script)));
+            head.appendChild((IHTMLDOMNode)script);
         }
 
         #endregion
