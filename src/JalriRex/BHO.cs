@@ -57,10 +57,7 @@ namespace JalriRex
         {
             // Each IUnknown pointer taken here is released once it is no longer needed.
             var punk = Marshal.GetIUnknownForObject(internetExplorer);
-            ppvSite = new object();
-            var intPtr = Marshal.GetIUnknownForObject(ppvSite);
-            Marshal.Release(intPtr);
-            var hr = Marshal.QueryInterface(punk, ref guid, out intPtr);
+            var hr = Marshal.QueryInterface(punk, ref guid, out var intPtr);
             Marshal.Release(punk);
             Marshal.ThrowExceptionForHR(hr);
             ppvSite = Marshal.GetObjectForIUnknown(intPtr);
